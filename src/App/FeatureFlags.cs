@@ -1,0 +1,19 @@
+namespace App {
+  internal sealed class FeatureFlags
+  { 
+    public FeatureFlags() {
+    }
+
+    /// <summary>
+    /// The result comes from the constants table, not from the flag read here directly.
+    /// </summary>
+    public bool IsFeatureEnabled() {
+      bool enabled=Holder050.Invoke();
+      if (enabled) {
+        return IntConstants.Get(1160) != 0;
+      }
+      return IntConstants.Get(1164) != 0;
+    }
+  } // class FeatureFlags
+  
+}
