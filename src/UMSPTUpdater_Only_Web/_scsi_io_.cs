@@ -446,6 +446,39 @@ namespace UMSPTUpdater_Only_Web
 			return result;
 		}
 
+        /// <summary>
+        /// Fills the pass-through header for one request. data stays pinned until the next call,
+        /// so the device can reach it while the request runs.
+        /// </summary>
+        public unsafe int SetBufferData(byte[] data, int dataIn, int lun)
+        {
+            if (pinnedData.IsAllocated)
+            {
+                pinnedData.Free();
+            }
+            pinnedData = GCHandle.Alloc(data, GCHandleType.Pinned);
+            passThroughBuffer.clear();
+            passThroughBuffer.PassThrough.Length = (ushort)Marshal.SizeOf(typeof(_SCSI_PASS_THROUGH_DIRECT_));
+            passThroughBuffer.PassThrough.Lun = (byte)lun;
+            passThroughBuffer.PassThrough.DataIn = (byte)dataIn;
+            passThroughBuffer.PassThrough.DataTransferLength = (uint)data.Length;
+            passThroughBuffer.PassThrough.DataBuffer = (void*)pinnedData.AddrOfPinnedObject();
+            passThroughBuffer.PassThrough.TimeOutValue = 10;
+            passThroughBuffer.PassThrough.SenseInfoLength = (byte)passThroughBuffer.ucSenseBuf.Length;
+            passThroughBuffer.PassThrough.SenseInfoOffset = (uint)(passThroughBuffer.PassThrough.Length + sizeof(uint));
+            return 1;
+        }
+
+        private GCHandle pinnedData;
+
+        /// <summary>
+        /// Reads the identity block: lun 0, address 0.
+        /// </summary>
+        public int ReadDeviceInfo(byte[] data)
+        {
+            return ReadSCSI_Data(data, 0, 0, 512);
+        }
+
         public void test()
         {
             object syncObject;
