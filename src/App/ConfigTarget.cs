@@ -1,0 +1,46 @@
+using System;
+namespace App {
+  /// <summary>
+  /// What the checks, the update list and the writers hand to each other and to MainForm.
+  /// </summary>
+  internal sealed class ConfigTarget {
+    public DriveUpdater Port;
+    public int StatusCode;
+    public string ConfigName;
+    public int CountryId;
+    public bool SyncCountry;
+    public bool UpdateItem1;
+    public bool UpdateItem2;
+    public bool UpdateItem3;
+    public bool UpdateItem4;
+    // Firmware image, firmware info, database info and country list from the update server.
+    public byte[] Item1;
+    public byte[] Item2;
+    public byte[] Item3;
+    public byte[] Item4;
+    public bool isInvokeRequired;
+    public bool CheckBoxState;
+    public bool CheckBoxEnabled;
+    public string GetReturn;
+    public string FwVersionText;
+    public string FwInfoText;
+    public string StatusText;
+    public string DbVersionText;
+    public string DbInfoText;
+    public bool DBDownloadFlag;
+    public int FallBackDownloadFlag;
+
+    /// <summary>
+    /// Keeps the device and its status code and opens the device.
+    /// </summary>
+    public void Serial_connection_Open(DriveUpdater port, int statusCode) {
+      Port = port;
+      StatusCode = statusCode;
+      try {
+        port.Scsi.Connect();
+      }
+      catch (Exception) {
+      }
+    }
+  }
+}
