@@ -153,7 +153,6 @@ namespace UMSPTUpdater_Only_Web
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
             this.ClientSize = new System.Drawing.Size(1056, 702);
-            this.Controls.Add(this.pictureBoxTop);
             this.Controls.Add(this.label462);
             this.Controls.Add(this.label463);
             this.Controls.Add(this.chkBoxConStatus);
@@ -161,6 +160,7 @@ namespace UMSPTUpdater_Only_Web
             this.Controls.Add(this.progressBar1);
             this.Controls.Add(this.uploadBtn);
             this.Controls.Add(this.label461);
+            this.Controls.Add(this.pictureBoxTop);
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.MaximizeBox = false;
             this.MinimizeBox = false;
