@@ -280,11 +280,12 @@ namespace UMSPTUpdater_Only_Web
             }
             if (this.UMSWriter.CheckVersionFile(this.SerialPortWrapper, this.UIActions, this.UIDelegate))
             {
-                // A failed firmware verify shows an error, but the Update_Done status below then
-                // replaces it.
+                // A failed firmware verify shows an error and ends the thread, as the other
+                // failures do.
                 if (!this.Ultility.VerifyFirFile(this.UIDelegate))
                 {
                     this.ShowStatus(Color.Red, "MS809 FW update fail!", true);
+                    return;
                 }
                 this.Param.CheckVersionUpdate(this.SerialPortWrapper, this.UIDelegate, this.chkBoxConStatus);
                 this.setMsg(Color.Green, this.UIDelegate.FwVersionText, this.UIDelegate.FwInfoText, this.UIDelegate.StatusText);
