@@ -50,12 +50,15 @@ namespace UMSPTUpdater.Tests
             byte[] data = Encoding.ASCII.GetBytes("written");
             Assert.Equal(1, updater.Scsi.WriteSCSI_Data(data, 1, 4096, 1024));
             Assert.Equal(1, updater.Scsi.WriteSCSI_Data(data, 3, 4096, 1024));
-            byte[] back = new byte[data.Length];
-            Assert.Equal(1, updater.Scsi.ReadSCSI_Data(back, 1, 4096, 1024));
+            byte[] back1 = new byte[data.Length];
+            byte[] back3 = new byte[data.Length];
+            Assert.Equal(1, updater.Scsi.ReadSCSI_Data(back1, 1, 4096, 1024));
+            Assert.Equal(1, updater.Scsi.ReadSCSI_Data(back3, 3, 4096, 1024));
             updater.ResetScsiDevice();
             Assert.Equal(data, Device.Read(image, Device.Region + 2048, data.Length));
             Assert.Equal(data, Device.Read(image, 3 * Device.Region + 4096, data.Length));
-            Assert.Equal(data, back);
+            Assert.Equal(data, back1);
+            Assert.Equal(data, back3);
         }
 
         [Fact]
