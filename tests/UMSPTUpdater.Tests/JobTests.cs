@@ -46,6 +46,12 @@ namespace UMSPTUpdater.Tests
             form.USB_Download_Thread();
             Assert.Equal(Messages.Update_Done, form.Controls["label461"].Text);
             Assert.Equal("UMSPT-B 2.1", Device.Header(image, 1));
+
+            // A current header over a body that differs from the server's image fails to verify.
+            Device.Image("UMSPT-B", "UMSPT-B 2.1");
+            form = Device.Ready();
+            form.USB_Download_Thread();
+            Assert.Equal("MS809 FW update fail!", form.Controls["label461"].Text);
         }
 
         [Fact]
