@@ -157,10 +157,14 @@ namespace UMSPTUpdater_Only_Web
                 DateTime dismountStart = DriveUpdater.CreateDateTime(ConstantPool.GetInt(524));
                 // Dismount step. It runs only once the lock request has succeeded. A failure here
                 // throws instead of returning a value, so callers of Connect must handle
-                // exceptions as well as the returned handle.
+                // exceptions as well as the returned handle. As on a lock failure, the handle is
+                // stored and released first; the error code is read before that.
                 if (!SingletonHolder59.Invoke(handle, (uint)ConstantPool.GetInt(528), IntPtr.Zero, (uint)ConstantPool.GetInt(532), IntPtr.Zero, (uint)ConstantPool.GetInt(536), bytesReturned, IntPtr.Zero))
                 {
-                    throw SingletonHolder111.Invoke(Holder093.Invoke());
+                    int dismountError = Holder093.Invoke();
+                    UpdateState.BufferPointer = handle;
+                    SingletonHolder71.Invoke(this);
+                    throw SingletonHolder111.Invoke(dismountError);
                 }
             }
 			else
