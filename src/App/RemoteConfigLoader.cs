@@ -36,6 +36,7 @@ namespace App {
           Holder060.Execute(reader);
         }
         else {
+          Holder011.Execute(response);
           return IntConstants.Get(1116) != 0;
         }
 
