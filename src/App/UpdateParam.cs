@@ -30,10 +30,12 @@ namespace App {
       target.GetReturn = current ? "Firmware " + words[1] + " is current: check to write it again" : "Firmware " + serverVersion + " will be written";
       target.CheckBoxState = !current;
       target.CheckBoxEnabled = current;
-      target.FallBackDownloadFlag = target.StatusCode == 1 ? 0 : 1;
+      target.FallBackDownloadFlag = 1;
       if (target.StatusCode == 1) {
         DB_Country.Load(Encoding.UTF8.GetString(target.Item4));
         target.DBDownloadFlag = DB_Country.List.Count != 0;
+        // With no country to choose, the firmware is written at once.
+        target.FallBackDownloadFlag = target.DBDownloadFlag ? 0 : 1;
         target.DbVersionText = "DB " + port.ReadHeader(2);
         target.DbInfoText = Encoding.UTF8.GetString(target.Item3).Trim();
       }
