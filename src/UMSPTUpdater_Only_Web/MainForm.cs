@@ -311,6 +311,7 @@ namespace UMSPTUpdater_Only_Web
                     // The main form is disabled while SelectForm is open.
                     this.Enabled = false;
                     form.ShowDialog();
+                    form.Dispose();
                     return;
                 }
             }
