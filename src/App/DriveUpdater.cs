@@ -54,10 +54,6 @@ namespace App {
       Scsi.Disconnect();
     }
 
-    public static DateTime CreateDateTime(int ticks) {
-      return new DateTime(ticks);
-    }
-
     /// <summary>
     /// Reads length bytes from the start of a region; null when a request fails.
     /// </summary>

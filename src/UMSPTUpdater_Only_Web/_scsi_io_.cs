@@ -1,6 +1,9 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
 using App;
 
 namespace UMSPTUpdater_Only_Web
@@ -55,7 +58,7 @@ namespace UMSPTUpdater_Only_Web
         public void SetConnectionDevice(uint deviceNumber)
         {
             UpdateState.Flags = deviceNumber;
-            if (SingletonHolder10.Invoke(this, UpdateState.Flags) < ConstantPool.GetInt(372))
+            if (PreConnectionCheck(UpdateState.Flags) < ConstantPool.GetInt(372))
             {
                 for (int i = ConstantPool.GetInt(376); (long)i < (long)ConstantPool.GetInt(388); i += ConstantPool.GetInt(384))
                 {
@@ -70,7 +73,7 @@ namespace UMSPTUpdater_Only_Web
 
 		public int Connect()
 		{
-            IntPtr handle = SingletonHolder77.Invoke(this, UpdateState.Flags);
+            Connect(UpdateState.Flags);
             return ConstantPool.GetInt(392);
 		}
 
@@ -79,10 +82,10 @@ namespace UMSPTUpdater_Only_Web
             string devicePath;
             uint bytesReturnedValue;
             UIntPtr bytesReturned = default(UIntPtr);
-            SingletonHolder54.Invoke(ref bytesReturned, (void*)(&bytesReturnedValue));
-            devicePath = Holder106.Invoke(StringPool.GetString(6), SingletonHolder44.Call(UpdateState.DriveNames[device_number], ConstantPool.GetInt(396), ConstantPool.GetInt(400)));
+            bytesReturned = new UIntPtr(&bytesReturnedValue);
+            devicePath = StringPool.GetString(6) + UpdateState.DriveNames[device_number].Substring(ConstantPool.GetInt(396), ConstantPool.GetInt(400));
 
-            drives = SingletonHolder51.Invoke();
+            drives = DriveInfo.GetDrives();
 
             bool canOpen = (byte)ConstantPool.GetInt(404) != 0;
             int index;
@@ -92,9 +95,9 @@ namespace UMSPTUpdater_Only_Web
             {
                 try
                 {
-                    if (SingletonHolder136.Invoke(SingletonHolder37.Call(drives[index]), StringPool.GetString(15)))
+                    if (drives[index].DriveFormat == StringPool.GetString(15))
 					{
-                        if (Holder057.Call(SingletonHolder30.Call(drives[index]), SingletonHolder44.Call(UpdateState.DriveNames[device_number], ConstantPool.GetInt(412), ConstantPool.GetInt(416))))
+                        if (drives[index].Name.StartsWith(UpdateState.DriveNames[device_number].Substring(ConstantPool.GetInt(412), ConstantPool.GetInt(416))))
                         {
                             canOpen = (byte)ConstantPool.GetInt(420) != 0;
 							break;
@@ -110,9 +113,9 @@ namespace UMSPTUpdater_Only_Web
 				{
 					// If reading the first drive property throws, the match is retried using a
 					// different property of the same drive.
-					if ((int)SingletonHolder55.Call(drives[index]) == ConstantPool.GetInt(432))
+					if ((int)drives[index].DriveType == ConstantPool.GetInt(432))
 					{
-						if (Holder057.Call(SingletonHolder30.Call(drives[index]), SingletonHolder44.Call(UpdateState.DriveNames[device_number], ConstantPool.GetInt(436), ConstantPool.GetInt(440))))
+						if (drives[index].Name.StartsWith(UpdateState.DriveNames[device_number].Substring(ConstantPool.GetInt(436), ConstantPool.GetInt(440))))
 						{
                             canOpen = (byte)ConstantPool.GetInt(444) != 0;
 							break;
@@ -127,7 +130,7 @@ namespace UMSPTUpdater_Only_Web
 			}
 			if (!canOpen)
 			{
-                return HandleFactory.Invoke(ConstantPool.GetInt(460));
+                return new IntPtr(ConstantPool.GetInt(460));
 			}
 			IntPtr handle = CreateFile(
                 devicePath,
@@ -138,39 +141,36 @@ namespace UMSPTUpdater_Only_Web
                 (uint)ConstantPool.GetInt(480),
                 ConstantPool.GetInt(484));
 
-            if (SingletonHolder127.Invoke(handle, HandleFactory.Invoke(ConstantPool.GetInt(488))))
+            if (handle != new IntPtr(ConstantPool.GetInt(488)))
 			{
                 // Lock step. StatusFlag is given its next value only after this request succeeds,
                 // so Disconnect can tell whether there is anything to release. On failure the
-                // handle is stored before SingletonHolder71 runs, and the later assignment at the
+                // handle is stored before Disconnect runs, and the later assignment at the
                 // end of the method is skipped.
-                DateTime lockStart = DriveUpdater.CreateDateTime(ConstantPool.GetInt(492));
-                if (!SingletonHolder59.Invoke(handle, (uint)ConstantPool.GetInt(496), IntPtr.Zero, (uint)ConstantPool.GetInt(500), IntPtr.Zero, (uint)ConstantPool.GetInt(504), bytesReturned, IntPtr.Zero))
+                if (!DeviceIoControl(handle, (uint)ConstantPool.GetInt(496), IntPtr.Zero, (uint)ConstantPool.GetInt(500), IntPtr.Zero, (uint)ConstantPool.GetInt(504), bytesReturned, IntPtr.Zero))
                 {
-                    DateTime lockFailed = DriveUpdater.CreateDateTime(ConstantPool.GetInt(508));
                     UpdateState.BufferPointer = handle;
                     UpdateState.StatusFlag = ConstantPool.GetInt(512);
-                    SingletonHolder71.Invoke(this);
-                    return HandleFactory.Invoke(ConstantPool.GetInt(516));
+                    Disconnect();
+                    return new IntPtr(ConstantPool.GetInt(516));
                 }
                 UpdateState.StatusFlag = ConstantPool.GetInt(520);
-                DateTime dismountStart = DriveUpdater.CreateDateTime(ConstantPool.GetInt(524));
                 // Dismount step. It runs only once the lock request has succeeded. A failure here
                 // throws instead of returning a value, so callers of Connect must handle
                 // exceptions as well as the returned handle. As on a lock failure, the handle is
                 // stored and released first; the error code is read before that.
-                if (!SingletonHolder59.Invoke(handle, (uint)ConstantPool.GetInt(528), IntPtr.Zero, (uint)ConstantPool.GetInt(532), IntPtr.Zero, (uint)ConstantPool.GetInt(536), bytesReturned, IntPtr.Zero))
+                if (!DeviceIoControl(handle, (uint)ConstantPool.GetInt(528), IntPtr.Zero, (uint)ConstantPool.GetInt(532), IntPtr.Zero, (uint)ConstantPool.GetInt(536), bytesReturned, IntPtr.Zero))
                 {
-                    int dismountError = Holder093.Invoke();
+                    int dismountError = Marshal.GetLastWin32Error();
                     UpdateState.BufferPointer = handle;
-                    SingletonHolder71.Invoke(this);
-                    throw SingletonHolder111.Invoke(dismountError);
+                    Disconnect();
+                    throw new Win32Exception(dismountError);
                 }
             }
 			else
 			{
                 UpdateState.StatusFlag = ConstantPool.GetInt(540);
-                SingletonHolder71.Invoke(this);
+                Disconnect();
             }
             UpdateState.BufferPointer = handle;
             return handle;
@@ -180,13 +180,13 @@ namespace UMSPTUpdater_Only_Web
 		{
 			uint bytesReturnedValue;
 			UIntPtr bytesReturned = default(UIntPtr);
-			SingletonHolder54.Invoke(ref bytesReturned, (void*)(&bytesReturnedValue));
+			bytesReturned = new UIntPtr(&bytesReturnedValue);
             // The two release requests are sent only in the state recorded after a successful lock
             // and dismount. StatusFlag is then moved on, so a second Disconnect does not repeat
             // them.
             if (UpdateState.StatusFlag == ConstantPool.GetInt(544))
 			{
-                bool unlocked = SingletonHolder59.Invoke(
+                DeviceIoControl(
                     UpdateState.BufferPointer,
                     (uint)ConstantPool.GetInt(548),
                     IntPtr.Zero,
@@ -196,7 +196,7 @@ namespace UMSPTUpdater_Only_Web
                     bytesReturned,
                     IntPtr.Zero);
 
-				bool released = SingletonHolder59.Invoke(
+				DeviceIoControl(
                     UpdateState.BufferPointer,
                     (uint)ConstantPool.GetInt(560),
                     IntPtr.Zero,
@@ -208,13 +208,13 @@ namespace UMSPTUpdater_Only_Web
                 UpdateState.StatusFlag = ConstantPool.GetInt(572);
             }
 
-			if (SingletonHolder127.Invoke(UpdateState.BufferPointer, HandleFactory.Invoke(ConstantPool.GetInt(576))))
+			if (UpdateState.BufferPointer != new IntPtr(ConstantPool.GetInt(576)))
             {
-                bool closed = SingletonHolder60.Invoke(UpdateState.BufferPointer);
+                CloseHandle(UpdateState.BufferPointer);
 			}
 			// The stored handle is replaced whether or not the close above was attempted, so no
 			// later call reuses the old one.
-			UpdateState.BufferPointer = HandleFactory.Invoke(ConstantPool.GetInt(580));
+			UpdateState.BufferPointer = new IntPtr(ConstantPool.GetInt(580));
 		}
 
 		/// <summary>
@@ -244,22 +244,20 @@ namespace UMSPTUpdater_Only_Web
 
 		public int ConnectionCheck(uint deviceNumber)
 		{
-			byte[] _cdb = ArrayFactory.NewBytes((int)(uint)ConstantPool.GetInt(612));
+			byte[] deviceInfo = new byte[ConstantPool.GetInt(612)];
 			int result = ConstantPool.GetInt(616);
 			UpdateState.Status = (uint)ConstantPool.GetInt(620);
-			byte b = _cdb[ConstantPool.GetInt(624)];
-			byte b2 = _cdb[ConstantPool.GetInt(628)];
-			IntPtr device = SingletonHolder77.Invoke(this, deviceNumber);
-			// SingletonHolder71 runs whenever the handle check passes, even if the earlier call
+			Connect(deviceNumber);
+			// Disconnect runs whenever the handle check passes, even if the earlier call
 			// fails, so each check ends the same way.
-			if (SingletonHolder127.Invoke(UpdateState.BufferPointer, HandleFactory.Invoke(ConstantPool.GetInt(632))))
+			if (UpdateState.BufferPointer != new IntPtr(ConstantPool.GetInt(632)))
 			{
-				if (SingletonHolder117.Invoke(this, _cdb) == ConstantPool.GetInt(636))
+				if (ReadDeviceInfo(deviceInfo) == ConstantPool.GetInt(636))
 				{
-					if (SingletonHolder88.Invoke(this, _cdb, ConstantPool.GetInt(640),
-                        ResourceReader.Call(ResourceSource.Invoke(), StringPool.GetString(22)),
+					if (memcmp(deviceInfo, ConstantPool.GetInt(640),
+                        Encoding.ASCII.GetBytes(StringPool.GetString(22)),
                         ConstantPool.GetInt(644),
-                        Holder089.Call(ResourceSource.Invoke(), StringPool.GetString(22))) == 0)
+                        Encoding.ASCII.GetByteCount(StringPool.GetString(22))) == 0)
                     {
                         result = ConstantPool.GetInt(648);
                         UpdateState.LastError = (uint)ConstantPool.GetInt(652);
@@ -268,10 +266,10 @@ namespace UMSPTUpdater_Only_Web
                     }
 					// No else separates the two comparisons, so when both match, the second one's
 					// result and error codes win.
-					if (SingletonHolder88.Invoke(this, _cdb, ConstantPool.GetInt(672),
-                        ResourceReader.Call(ResourceSource.Invoke(), StringPool.GetString(71)),
+					if (memcmp(deviceInfo, ConstantPool.GetInt(672),
+                        Encoding.ASCII.GetBytes(StringPool.GetString(71)),
                         ConstantPool.GetInt(676),
-                        Holder089.Call(ResourceSource.Invoke(), StringPool.GetString(71))) == 0)
+                        Encoding.ASCII.GetByteCount(StringPool.GetString(71))) == 0)
 					{
 						result = ConstantPool.GetInt(680);
 						UpdateState.LastError = (uint)ConstantPool.GetInt(684);
@@ -279,7 +277,7 @@ namespace UMSPTUpdater_Only_Web
 						UpdateState.ErrorTable[ConstantPool.GetInt(696)] = (uint)ConstantPool.GetInt(700);
 					}
 				}
-				SingletonHolder71.Invoke(this);
+				Disconnect();
 			}
 			// Status is set on entry and again on every exit path, since this method has no early
 			// return.
@@ -311,7 +309,7 @@ namespace UMSPTUpdater_Only_Web
             // cdbSize is stored as a byte, so values above 255 wrap. The copy also needs cdb and
             // Cdb to hold at least cdbSize bytes from their offsets.
             passThroughBuffer.PassThrough.CdbLength = (byte)cdbSize;
-            Holder022.Invoke(cdb, ConstantPool.GetInt(788), passThroughBuffer.PassThrough.Cdb, ConstantPool.GetInt(792), cdbSize);
+            Array.Copy(cdb, ConstantPool.GetInt(788), passThroughBuffer.PassThrough.Cdb, ConstantPool.GetInt(792), cdbSize);
 			return ConstantPool.GetInt(796);
 		}
 
@@ -326,7 +324,7 @@ namespace UMSPTUpdater_Only_Web
             IntPtr inBuffer;
             IntPtr outBuffer;
             UIntPtr bytesReturned = default(UIntPtr);
-			byte[] tempData = ArrayFactory.NewBytes(ConstantPool.GetInt(800));
+			byte[] tempData = new byte[ConstantPool.GetInt(800)];
 			tempData[ConstantPool.GetInt(804)] = (byte)ConstantPool.GetInt(808);
 			tempData[ConstantPool.GetInt(812)] = (byte)ConstantPool.GetInt(816);
 			cdb = tempData;
@@ -356,35 +354,35 @@ namespace UMSPTUpdater_Only_Web
 
             // Both calls fill passThroughBuffer for this request. They must run before the buffer
             // is marshalled into inBuffer below, or a stale CDB is sent.
-            int tempInt = Holder107.Invoke(this, readData, ConstantPool.GetInt(884), (int)lun);
-            int tempInt2 = Holder067.Invoke(this, cdb, (int)ArrayHelper.GetLongLength(cdb));
+            SetBufferData(readData, ConstantPool.GetInt(884), (int)lun);
+            SetBufferCDB(cdb, cdb.Length);
             // Input and output are sized from the same structure, because the request comes back
             // in the same layout it was sent in.
-            inSize = (uint)SingletonHolder83.Invoke(SingletonHolder97.Invoke(typeof(_scsi_io_._SCSI_PASS_THROUGH_DIRECT_MODIFIED_).TypeHandle));
-			outSize = (uint)SingletonHolder83.Invoke(SingletonHolder97.Invoke(typeof(_scsi_io_._SCSI_PASS_THROUGH_DIRECT_MODIFIED_).TypeHandle));
+            inSize = (uint)Marshal.SizeOf(typeof(_SCSI_PASS_THROUGH_DIRECT_MODIFIED_));
+			outSize = (uint)Marshal.SizeOf(typeof(_SCSI_PASS_THROUGH_DIRECT_MODIFIED_));
 			// Both pointers start at Zero, so the finally block never sees an unassigned pointer
 			// when allocation throws part way through.
 			inBuffer = IntPtr.Zero;
 			outBuffer = IntPtr.Zero;
-            SingletonHolder54.Invoke(ref bytesReturned, (void*)(&bytesReturnedValue));
+            bytesReturned = new UIntPtr(&bytesReturnedValue);
 			result = ConstantPool.GetInt(888);
 			try
 			{
-				inBuffer = Holder044.Invoke((int)inSize);
-				SingletonHolder49.Invoke(passThroughBuffer, inBuffer, ConstantPool.GetInt(892) != 0);
-				outBuffer = Holder044.Invoke((int)outSize);
+				inBuffer = Marshal.AllocHGlobal((int)inSize);
+				Marshal.StructureToPtr(passThroughBuffer, inBuffer, ConstantPool.GetInt(892) != 0);
+				outBuffer = Marshal.AllocHGlobal((int)outSize);
 				// result keeps its failure value unless the request call returns true. The reply
 				// is copied back into passThroughBuffer only in that case.
-				if (SingletonHolder59.Invoke(UpdateState.BufferPointer, (uint)ConstantPool.GetInt(896), inBuffer, inSize, outBuffer, outSize, bytesReturned, IntPtr.Zero))
+				if (DeviceIoControl(UpdateState.BufferPointer, (uint)ConstantPool.GetInt(896), inBuffer, inSize, outBuffer, outSize, bytesReturned, IntPtr.Zero))
 				{
-                    SingletonHolder133.Invoke(outBuffer, passThroughBuffer);
+                    Marshal.PtrToStructure(outBuffer, passThroughBuffer);
                     result = ConstantPool.GetInt(900);
 				}
 			}
 			finally
 			{
-				Holder051.Invoke(inBuffer);
-				Holder051.Invoke(outBuffer);
+				Marshal.FreeHGlobal(inBuffer);
+				Marshal.FreeHGlobal(outBuffer);
 			}
 			return result;
 		}
@@ -400,7 +398,7 @@ namespace UMSPTUpdater_Only_Web
             IntPtr inBuffer;
             IntPtr outBuffer;
             UIntPtr bytesReturned = default(UIntPtr);
-            byte[] tempData = ArrayFactory.NewBytes(ConstantPool.GetInt(904));
+            byte[] tempData = new byte[ConstantPool.GetInt(904)];
             tempData[ConstantPool.GetInt(908)] = (byte)ConstantPool.GetInt(912);
             tempData[ConstantPool.GetInt(916)] = (byte)ConstantPool.GetInt(920);
             cdb = tempData;
@@ -423,29 +421,29 @@ namespace UMSPTUpdater_Only_Web
             cdb[ConstantPool.GetInt(956)] = (byte)((int)(_address >> ConstantPool.GetInt(960)) & ConstantPool.GetInt(964));
             cdb[ConstantPool.GetInt(968)] = (byte)((int)(_address >> ConstantPool.GetInt(972)) & ConstantPool.GetInt(976));
             cdb[ConstantPool.GetInt(980)] = (byte)((int)_address & ConstantPool.GetInt(984));
-            int tc = Holder107.Invoke(this, writeData, ConstantPool.GetInt(988), (int)lun);
-            int tc2 = Holder067.Invoke(this, cdb, (int)ArrayHelper.GetLongLength(cdb));
-			inSize = (uint)SingletonHolder83.Invoke(SingletonHolder97.Invoke(typeof(_scsi_io_._SCSI_PASS_THROUGH_DIRECT_MODIFIED_).TypeHandle));
-			outSize = (uint)SingletonHolder83.Invoke(SingletonHolder97.Invoke(typeof(_scsi_io_._SCSI_PASS_THROUGH_DIRECT_MODIFIED_).TypeHandle));
+            SetBufferData(writeData, ConstantPool.GetInt(988), (int)lun);
+            SetBufferCDB(cdb, cdb.Length);
+			inSize = (uint)Marshal.SizeOf(typeof(_SCSI_PASS_THROUGH_DIRECT_MODIFIED_));
+			outSize = (uint)Marshal.SizeOf(typeof(_SCSI_PASS_THROUGH_DIRECT_MODIFIED_));
 			inBuffer = IntPtr.Zero;
 			outBuffer = IntPtr.Zero;
-			SingletonHolder54.Invoke(ref bytesReturned, (void*)(&bytesReturnedValue));
+			bytesReturned = new UIntPtr(&bytesReturnedValue);
 			result = ConstantPool.GetInt(992);
 			try
 			{
-				inBuffer = Holder044.Invoke((int)inSize);
-				SingletonHolder49.Invoke(passThroughBuffer, inBuffer, ConstantPool.GetInt(996) != 0);
-				outBuffer = Holder044.Invoke((int)outSize);
-				if (SingletonHolder59.Invoke(UpdateState.BufferPointer, (uint)ConstantPool.GetInt(1000), inBuffer, inSize, outBuffer, outSize, bytesReturned, IntPtr.Zero))
+				inBuffer = Marshal.AllocHGlobal((int)inSize);
+				Marshal.StructureToPtr(passThroughBuffer, inBuffer, ConstantPool.GetInt(996) != 0);
+				outBuffer = Marshal.AllocHGlobal((int)outSize);
+				if (DeviceIoControl(UpdateState.BufferPointer, (uint)ConstantPool.GetInt(1000), inBuffer, inSize, outBuffer, outSize, bytesReturned, IntPtr.Zero))
 				{
-                    SingletonHolder133.Invoke(outBuffer, passThroughBuffer);
+                    Marshal.PtrToStructure(outBuffer, passThroughBuffer);
 					result = ConstantPool.GetInt(1004);
 				}
             }
 			finally
 			{
-				Holder051.Invoke(inBuffer);
-                Holder051.Invoke(outBuffer);
+				Marshal.FreeHGlobal(inBuffer);
+                Marshal.FreeHGlobal(outBuffer);
 			}
 			return result;
 		}
@@ -486,13 +484,13 @@ namespace UMSPTUpdater_Only_Web
         public void test()
         {
             object syncObject;
-            Holder087.Invoke(syncObject = UpdateState.SyncRoot);
+            Monitor.Enter(syncObject = UpdateState.SyncRoot);
             try
             {
             }
             finally
             {
-                SingletonHolder17.Invoke(syncObject);
+                Monitor.Exit(syncObject);
             }
         }
 
@@ -553,7 +551,7 @@ namespace UMSPTUpdater_Only_Web
             public byte[] Cdb;
             public _SCSI_PASS_THROUGH_DIRECT_()
             {
-                Cdb = ArrayFactory.NewBytes(ConstantPool.GetInt(1052));
+                Cdb = new byte[ConstantPool.GetInt(1052)];
             }
         }
 
@@ -568,7 +566,7 @@ namespace UMSPTUpdater_Only_Web
             public _scsi_io_._SCSI_PASS_THROUGH_DIRECT_ PassThrough = new _scsi_io_._SCSI_PASS_THROUGH_DIRECT_();
             public uint Filler;
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 128)]
-            public byte[] ucSenseBuf = ArrayFactory.NewBytes(ConstantPool.GetInt(1104));
+            public byte[] ucSenseBuf = new byte[ConstantPool.GetInt(1104)];
             public _SCSI_PASS_THROUGH_DIRECT_MODIFIED_()
             {
             }
@@ -584,12 +582,12 @@ namespace UMSPTUpdater_Only_Web
                 PassThrough.Lun = (byte)ConstantPool.GetInt(1068);
                 PassThrough.SenseInfoLength = (byte)ConstantPool.GetInt(1072);
                 PassThrough.TargetId = (byte)ConstantPool.GetInt(1076);
-                PassThrough.DataBuffer = SingletonHolder90.Invoke(IntPtr.Zero);
+                PassThrough.DataBuffer = (void*)IntPtr.Zero;
                 PassThrough.SenseInfoOffset = (uint)ConstantPool.GetInt(1080);
-                ArrayClearer.Invoke(PassThrough.Cdb, ConstantPool.GetInt(1084), (int)ArrayHelper.GetLongLength(PassThrough.Cdb));
+                Array.Clear(PassThrough.Cdb, ConstantPool.GetInt(1084), PassThrough.Cdb.Length);
                 PassThrough.CdbLength = (byte)ConstantPool.GetInt(1088);
                 Filler = (uint)ConstantPool.GetInt(1092);
-                ArrayClearer.Invoke(ucSenseBuf, ConstantPool.GetInt(1096), (int)ArrayHelper.GetLongLength(ucSenseBuf));
+                Array.Clear(ucSenseBuf, ConstantPool.GetInt(1096), ucSenseBuf.Length);
             }
             /// <summary>
             /// The size is built from the separately measured parts plus a base value.
@@ -597,9 +595,9 @@ namespace UMSPTUpdater_Only_Web
             public uint GetSize()
             {
                 uint size = (uint)ConstantPool.GetInt(1100);
-                size += (uint)SingletonHolder83.Invoke(SingletonHolder97.Invoke(typeof(_scsi_io_._SCSI_PASS_THROUGH_DIRECT_).TypeHandle));
-                size += (uint)Holder006.Invoke((object)Filler);
-                size += (uint)(int)ArrayHelper.GetLongLength(ucSenseBuf);
+                size += (uint)Marshal.SizeOf(typeof(_SCSI_PASS_THROUGH_DIRECT_));
+                size += (uint)Marshal.SizeOf(Filler);
+                size += (uint)ucSenseBuf.Length;
                 return size;
             }
         }
