@@ -1,3 +1,4 @@
+using System.Configuration;
 namespace App {
   internal sealed class FeatureFlags
   { 
@@ -8,7 +9,7 @@ namespace App {
     /// The result comes from the constants table, not from the flag read here directly.
     /// </summary>
     public bool IsFeatureEnabled() {
-      bool enabled=Holder050.Invoke();
+      bool enabled=bool.Parse(ConfigurationManager.AppSettings["USB_Serial"]);
       if (enabled) {
         return IntConstants.Get(1160) != 0;
       }

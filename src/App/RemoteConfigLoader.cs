@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Net;
+using System.Text;
 namespace App {
   /// <summary>
   /// Loads remote settings into a ConfigTarget; every outcome is reported through the returned bool
@@ -12,58 +15,58 @@ namespace App {
     }
 
     /// <summary>
-    /// A null encoding falls back to the default holder before the bytes are turned back into text.
+    /// A null encoding falls back to UTF-8 before the bytes are turned back into text.
     /// </summary>
     public static string DecodeText(string text,System.Text.Encoding encoding=null) {
       if (encoding == null) {
-        encoding=DefaultEncodingHolder.Invoke();
+        encoding=Encoding.UTF8;
       }
-      byte[] bytes=Holder061.Invoke(text);
-      return SingletonHolder79.Execute(encoding, bytes);
+      byte[] bytes=Convert.FromBase64String(text);
+      return encoding.GetString(bytes);
     }
     
     public bool TryFetchConfig(ConfigTarget target) {
       try {
         string content;
-        var url=Holder106.Invoke(NumberProvider.GetValue(143),target.ConfigName);
-        var request=RequestCaster.Cast(SingletonHolder134.Invoke(url));
-        var response=ResponseCaster.Cast(Holder080.Execute(request));
+        var url=NumberProvider.GetValue(143)+target.ConfigName;
+        var request=(HttpWebRequest)WebRequest.Create(url);
+        var response=(HttpWebResponse)request.GetResponse();
         // Only a response whose status matches this constant is read; any other status returns at
         // once without reading the body.
-        if((int)Holder021.Execute(response) == IntConstants.Get(1112)) {
-          var reader=SingletonHolder96.Invoke(ResponseStreamHolder.Execute(response));
-          content=SingletonHolder33.Execute(reader);
-          Holder060.Execute(reader);
+        if((int)response.StatusCode == IntConstants.Get(1112)) {
+          var reader=new StreamReader(response.GetResponseStream());
+          content=reader.ReadToEnd();
+          reader.Close();
         }
         else {
-          Holder011.Execute(response);
+          response.Close();
           return IntConstants.Get(1116) != 0;
         }
 
-        Holder011.Execute(response);
+        response.Close();
         // The body is decoded a second time with the configured text encoding before being split.
-        content=DecodeText(content,EncodingHolder.TextEncoding);
+        content=DecodeText(content,Encoding.UTF8);
         // The separator array is built empty and then one slot is filled, so splitting uses
         // exactly the characters placed here.
-        var separators=CharArrayFactory.Create(IntConstants.Get(1120));
+        var separators=new char[IntConstants.Get(1120)];
         separators[IntConstants.Get(1124)]=(char)IntConstants.Get(1128);
-        var parts=Holder028.Execute(content,separators);
+        var parts=content.Split(separators);
       
         // Each item is fetched only when its update flag is set, so unselected parts are never
         // downloaded.
-        var client=SingletonHolder76.Invoke();
+        var client=new WebClient();
         try {
           if (target.UpdateItem1) { 
-            target.Item1=Holder033.Execute(client,parts[IntConstants.Get(1132)]);
+            target.Item1=client.DownloadData(parts[IntConstants.Get(1132)]);
           }
           if (target.UpdateItem2) { 
-            target.Item2=Holder033.Execute(client,parts[IntConstants.Get(1136)]);
+            target.Item2=client.DownloadData(parts[IntConstants.Get(1136)]);
           }
           if (target.UpdateItem3) { 
-            target.Item3=Holder033.Execute(client,parts[IntConstants.Get(1140)]);
+            target.Item3=client.DownloadData(parts[IntConstants.Get(1140)]);
           }
           if (target.UpdateItem4) { 
-            target.Item4=Holder033.Execute(client,parts[IntConstants.Get(1144)]);
+            target.Item4=client.DownloadData(parts[IntConstants.Get(1144)]);
           }
           // Country sync is skipped when CountryId is zero, even if SyncCountry is set.
           if (target.SyncCountry && target.CountryId != 0) {
