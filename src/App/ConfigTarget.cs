@@ -13,11 +13,11 @@ namespace App {
     public bool UpdateItem2;
     public bool UpdateItem3;
     public bool UpdateItem4;
-    // Firmware image, firmware info, database info and country list from the update server.
-    public byte[] Item1;
-    public byte[] Item2;
-    public byte[] Item3;
-    public byte[] Item4;
+    // From the update server; UpdateItem1..4 ask for them in this order.
+    public byte[] FirmwareImage;
+    public byte[] FirmwareInfo;
+    public byte[] DatabaseInfo;
+    public byte[] CountryList;
     public bool isInvokeRequired;
     public bool CheckBoxState;
     public bool CheckBoxEnabled;

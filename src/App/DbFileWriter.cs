@@ -5,10 +5,10 @@ namespace App {
     /// asked to write a current one again.
     /// </summary>
     public bool CheckVersionFile(DriveUpdater port, UIActionHelper ui, ConfigTarget target) {
-      if (port.ReadHeader(1) == DriveUpdater.FirstLine(target.Item1) && !target.CheckBoxState) {
+      if (port.ReadHeader(1) == DriveUpdater.FirstLine(target.FirmwareImage) && !target.CheckBoxState) {
         return true;
       }
-      return port.WriteRegion(1, target.Item1, ui.ShowProgress);
+      return port.WriteRegion(1, target.FirmwareImage, ui.ShowProgress);
     }
   }
 }

@@ -57,16 +57,16 @@ namespace App {
         var client=new WebClient();
         try {
           if (target.UpdateItem1) { 
-            target.Item1=client.DownloadData(parts[IntConstants.Get(1132)]);
+            target.FirmwareImage=client.DownloadData(parts[IntConstants.Get(1132)]);
           }
           if (target.UpdateItem2) { 
-            target.Item2=client.DownloadData(parts[IntConstants.Get(1136)]);
+            target.FirmwareInfo=client.DownloadData(parts[IntConstants.Get(1136)]);
           }
           if (target.UpdateItem3) { 
-            target.Item3=client.DownloadData(parts[IntConstants.Get(1140)]);
+            target.DatabaseInfo=client.DownloadData(parts[IntConstants.Get(1140)]);
           }
           if (target.UpdateItem4) { 
-            target.Item4=client.DownloadData(parts[IntConstants.Get(1144)]);
+            target.CountryList=client.DownloadData(parts[IntConstants.Get(1144)]);
           }
           // Country sync is skipped when CountryId is zero, even if SyncCountry is set.
           if (target.SyncCountry && target.CountryId != 0) {

@@ -22,7 +22,7 @@ namespace App {
     /// The same for the device's own country, found in the country list.
     /// </summary>
     public bool FetchCountryData(ConfigTarget target) {
-      DB_Country.Load(Encoding.UTF8.GetString(target.Item4));
+      DB_Country.Load(Encoding.UTF8.GetString(target.CountryList));
       DB_Country country = DB_Country.List.Find(c => c.Id == target.CountryId);
       return country != null && FetchCountryData(target, country);
     }

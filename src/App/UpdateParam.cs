@@ -20,10 +20,10 @@ namespace App {
         target.StatusText = "The device is invalid";
         return false;
       }
-      string server = DriveUpdater.FirstLine(target.Item1);
+      string server = DriveUpdater.FirstLine(target.FirmwareImage);
       string serverVersion = server.Substring(server.IndexOf(' ') + 1);
       target.FwVersionText = words[1] + " (server: " + serverVersion + ")";
-      target.FwInfoText = Encoding.UTF8.GetString(target.Item2).Trim();
+      target.FwInfoText = Encoding.UTF8.GetString(target.FirmwareInfo).Trim();
       target.StatusText = words[0];
       bool current = device == server;
       // A current firmware is written again only when the user checks the box.
@@ -32,12 +32,12 @@ namespace App {
       target.CheckBoxEnabled = current;
       target.FallBackDownloadFlag = 1;
       if (target.StatusCode == 1) {
-        DB_Country.Load(Encoding.UTF8.GetString(target.Item4));
+        DB_Country.Load(Encoding.UTF8.GetString(target.CountryList));
         target.DBDownloadFlag = DB_Country.List.Count != 0;
         // With no country to choose, the firmware is written at once.
         target.FallBackDownloadFlag = target.DBDownloadFlag ? 0 : 1;
         target.DbVersionText = "DB " + port.ReadHeader(2);
-        target.DbInfoText = Encoding.UTF8.GetString(target.Item3).Trim();
+        target.DbInfoText = Encoding.UTF8.GetString(target.DatabaseInfo).Trim();
       }
       return true;
     }

@@ -32,8 +32,8 @@ namespace App {
     }
 
     public bool VerifyFirFile(ConfigTarget target) {
-      byte[] written = target.Port.ReadRegion(1, target.Item1.Length);
-      return written != null && target.Port.Scsi.memcmp(written, 0, target.Item1, 0, target.Item1.Length) == 0;
+      byte[] written = target.Port.ReadRegion(1, target.FirmwareImage.Length);
+      return written != null && target.Port.Scsi.memcmp(written, 0, target.FirmwareImage, 0, target.FirmwareImage.Length) == 0;
     }
   }
 }

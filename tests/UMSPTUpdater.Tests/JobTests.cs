@@ -59,9 +59,9 @@ namespace UMSPTUpdater.Tests
         {
             ConfigTarget target = new ConfigTarget { ConfigName = "UMSPT-B", UpdateItem1 = true, UpdateItem2 = true };
             Assert.True(new RemoteConfigLoader().TryFetchConfig(target));
-            Assert.Equal("UMSPT-B 2.1", DriveUpdater.FirstLine(target.Item1));
-            Assert.StartsWith("UMSPT-B firmware 2.1", Encoding.UTF8.GetString(target.Item2));
-            Assert.Null(target.Item3);
+            Assert.Equal("UMSPT-B 2.1", DriveUpdater.FirstLine(target.FirmwareImage));
+            Assert.StartsWith("UMSPT-B firmware 2.1", Encoding.UTF8.GetString(target.FirmwareInfo));
+            Assert.Null(target.DatabaseInfo);
         }
 
         [Fact]
