@@ -21,7 +21,7 @@ namespace App {
     public bool isInvokeRequired;
     public bool CheckBoxState;
     public bool CheckBoxEnabled;
-    public string GetReturn;
+    public string CheckBoxText;
     public string FwVersionText;
     public string FwInfoText;
     public string StatusText;

@@ -27,7 +27,7 @@ namespace App {
       target.StatusText = words[0];
       bool current = device == server;
       // A current firmware is written again only when the user checks the box.
-      target.GetReturn = current ? "Firmware " + words[1] + " is current: check to write it again" : "Firmware " + serverVersion + " will be written";
+      target.CheckBoxText = current ? "Firmware " + words[1] + " is current: check to write it again" : "Firmware " + serverVersion + " will be written";
       target.CheckBoxState = !current;
       target.CheckBoxEnabled = current;
       target.FallBackDownloadFlag = 1;

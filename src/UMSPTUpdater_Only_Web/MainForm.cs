@@ -239,7 +239,7 @@ namespace UMSPTUpdater_Only_Web
                             });
                             this.chkBoxConStatus.Checked = this.UIDelegate.CheckBoxState;
                             this.chkBoxConStatus.Enabled = this.UIDelegate.CheckBoxEnabled;
-                            this.chkBoxConStatus.Text = this.UIDelegate.GetReturn;
+                            this.chkBoxConStatus.Text = this.UIDelegate.CheckBoxText;
                         }
                         this.ShowStatus(Color.RoyalBlue, Messages.Device_Status, true);
                         this.setMsg(Color.RoyalBlue, this.UIDelegate.FwVersionText, this.UIDelegate.FwInfoText, this.UIDelegate.StatusText);
